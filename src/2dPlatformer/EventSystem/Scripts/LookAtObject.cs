@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace MimeDex.EventSystem {
+	[RequireComponent (typeof (CharacterMovementController))]
+	public class LookAtObject : MonoBehaviour {
+
+		public GameObject Target;
+
+		private CharacterMovementController directions;
+
+		private MapEvent mapEvent;
+
+		private void Start () {
+			directions = GetComponent<CharacterMovementController> ();
+			mapEvent = GetComponent<MapEvent> ();
+		}
+
+		void Update () {
+			if (mapEvent.CurrentDirection.sqrMagnitude > 0) {
+				return;
+			}
+			var direction = Target.transform.position - transform.position;
+			directions.OnUpdateDirection (direction);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace MimeDex.EventSystem {
+    public enum GAMESTATES {
+        NONE,
+        EVENT,
+        MENU,
+        TELEPORTING,
+        LOAD,
+        SING
+    }
+}

@@ -1,0 +1,3 @@
+namespace MimeDex.EventSystem {
+    public delegate void StateChangedDelegate (GAMESTATES value, GAMESTATES oldValue);
+}

@@ -1,0 +1,5 @@
+namespace MimeDex.EventSystem {
+    public interface IDirectionHandler {
+        void Flip(Directions direction);
+    }
+}

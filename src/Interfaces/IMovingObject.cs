@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MimeDex.EventSystem {
+    public interface IMovingObject {
+        float ActualSpeed { get; }
+
+        Vector3 CurrentDirection { get; }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace MimeDex.EventSystem {
+    public interface IPositionStore {
+        bool IsRunning { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MimeDex.EventSystem {
+    public interface TalkPositionInterface {
+        void SetTalkPosition(Vector3 position);
+        void ResetTalkPosition();
+
+
+        Vector3 Destination { get; }
+    }
+}

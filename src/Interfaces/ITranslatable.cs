@@ -1,0 +1,5 @@
+namespace MimeDex.EventSystem {
+    public interface ITranslatable {
+        T GetComponent<T>();
+    }
+}

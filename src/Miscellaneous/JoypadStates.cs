@@ -1,0 +1,9 @@
+public enum JoypadStates {
+    Free,
+    Freeing,
+    MapItemMenu,
+    MapSongMenu,
+    Singing,
+    EventStarting,
+    ItemCombination
+}

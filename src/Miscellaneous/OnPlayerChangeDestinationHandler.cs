@@ -1,0 +1,4 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+public delegate void OnPlayerChangeDestinationHandler (Vector2 position);

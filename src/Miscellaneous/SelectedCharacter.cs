@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace MimeDex.EventSystem {
+    public static class SelectedCharacter {
+        public static CharacterInterface current;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IObjectBindable {
+    IObjectBindable FallbackBindable { get; set; }
+
+    T GetBinding<T>(string key, bool fallback = true) where T : UnityEngine.Object;
+}

@@ -1,0 +1,10 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class TaggableTweens : TaggableItem<Tweener>
+{
+    public TaggableTweens() : base(t => t.Kill())
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace MimeDex.EventSystem {
+    public enum EmitEventTypes {
+        String,
+        Integer,
+        Float,
+        Bool,
+    }
+}

@@ -1,0 +1,7 @@
+namespace MimeDex.EventSystem {
+    public enum EvaluationTypes {
+        Condition,
+        Assignment,
+        Any,
+    }
+}

@@ -1,0 +1,11 @@
+namespace MimeDex.EventSystem {
+    public enum ModuleParamsTypes {
+        Traslation,
+        Float,
+        Vector2,
+        Vector3,
+        Reference,
+        Condition,
+        Slot
+    }
+}

@@ -1,0 +1,5 @@
+namespace MimeDex.EventSystem {
+    public interface IExpressionCache {
+        ConditionParser.Expression this[string expression] { get; set; }
+    }
+}

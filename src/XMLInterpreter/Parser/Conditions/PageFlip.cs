@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Xml;
+using MimeDex.Extensions;
+
+namespace MimeDex.EventSystem {
+    public class PageFlip : IPageAttribute {
+        #region IPageAttribute implementation
+        public int Priority {
+            get {
+                return 4;
+            }
+        }
+
+        public bool Evaluate (XMLInterpreter interpreter, XmlNode page)
+        {
+            var flip = page.Attributes["flip"];
+            if(flip == null) {
+                return false;
+            }
+            var ofFlip = interpreter.GetComponent<CharacterMovementController>();
+
+            if(ofFlip == null) {
+                Debug.LogError("Could not flip", interpreter);
+                return false;
+            }
+
+            ofFlip.Flip((Directions)flip.InnerText.ToInteger());
+
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Unity.CustomSerialization;
+using MimeDex.Extensions;
+using System;
+
+namespace MimeDex.EventSystem
+{
+    [Serializable]
+    public class StringDictionary : SerializableDictionary<string, string>
+    { }
+}

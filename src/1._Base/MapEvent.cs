@@ -146,7 +146,7 @@ public class MapEvent : MonoBehaviour, IMovingObject
         if (other.gameObject != Globals.Player) return;
 
         nearPlayer = true;
-        if (CanHaveIcon && IControl.Mode == IControl.Modes.JOYPAD)
+        if (CanHaveIcon && IControl.Mode == IControl.Modes.Joypad)
             Global<JoypadStateManager>.Instance.Register(this);
     }
     protected virtual void OnTriggerExit2D(Collider2D other)
@@ -154,14 +154,14 @@ public class MapEvent : MonoBehaviour, IMovingObject
         if (other.gameObject != Globals.Player) return;
 
         nearPlayer = false;
-        if (IControl.Mode == IControl.Modes.JOYPAD)
+        if (IControl.Mode == IControl.Modes.Joypad)
             Global<JoypadStateManager>.Instance.Unregister(this);
     }
 
     private void OnDisable()
     {
         nearPlayer = false;
-        if (IControl.Mode == IControl.Modes.JOYPAD)
+        if (IControl.Mode == IControl.Modes.Joypad)
             Global<JoypadStateManager>.Instance.Unregister(this);
     }
 

@@ -29,7 +29,7 @@ public class PlayerController : MapEvent, IEventCallable
     {
         get
         {
-            if (IControl.Mode == IControl.Modes.MOUSE)
+            if (IControl.Mode == IControl.Modes.KeyboardMouse)
                 return Vector2.zero;
             return IControl.Actions.Direction.Value;
         }

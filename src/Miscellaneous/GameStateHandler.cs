@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.Linq;
 using System;
 using MimeDex.Extensions;
+using Unity.CustomSerialization;
 
 namespace MimeDex.EventSystem {
 
@@ -170,7 +171,7 @@ namespace MimeDex.EventSystem {
                         return 0;
                     return 1;
                 case 99:
-                    if (IControl.Mode != IControl.Modes.Controller)
+                    if (IControl.Mode != IControl.Modes.MouseJoypad)
                         return 0;
                     return 1;
                 default:

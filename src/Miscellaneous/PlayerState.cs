@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MimeDex.Extensions;
 using MimeDex.EventSystem;
 using UnityEngine;
+using Unity.CustomSerialization;
 
 namespace MimeDex.EventSystem {
 

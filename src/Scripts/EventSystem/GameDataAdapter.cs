@@ -1,4 +1,3 @@
-using MimeDex.InventoryDatabase;
 
 namespace MimeDex.EventSystem
 {

@@ -7,10 +7,12 @@ public static class PerformanceLogger
 
     public static void StartLogger(string logFeature, string info = "")
     {
+        loggers[logFeature + ":" + info] = Time.realtimeSinceStartup;
     }
 
     public static void EndLogger(string logFeature, string info = "")
     {
+        if (loggers.Remove(logFeature + ":" + info, out float startTime)) LogTime(startTime, Time.realtimeSinceStartup, logFeature, info);
     }
 
     private static void LogTime(float startTime, float endTime, string logFeature, string info)

@@ -21,7 +21,7 @@ namespace MimeDex.EventSystem
 			if (spawnAttribute != null)
 				parameters["spawnPoint"] = spawnAttribute.Value;
 
-			var transition = node.Attributes["immediate"] != null ? GAMESTATES.IN_TRANSITION : GAMESTATES.IN_TRANSITION | GAMESTATES.FADE;
+			var transition = GAMESTATES.TELEPORTING;
 
 			yield return TeleportManager.Teleport(node.InnerText, parameters, transition);
 		}

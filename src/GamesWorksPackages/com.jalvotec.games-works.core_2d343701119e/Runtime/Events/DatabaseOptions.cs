@@ -83,7 +83,7 @@ namespace MimeDex.EventSystem
                 Name = "GameState",
                 Virtual = true,
                 GetDatabase = () => null,
-                GetValue = key => Global<GameStateHandler>.Instance.State == (GameStates)key ? 1 : 0,
+                GetValue = key => Global<GameStateHandler>.Instance.State == (GAMESTATES)key ? 1 : 0,
                 SetValue = (key, value) => { },
             });
 

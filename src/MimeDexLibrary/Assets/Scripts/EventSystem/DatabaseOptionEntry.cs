@@ -1,5 +1,5 @@
 using System;
-using MimeDex.InventoryDatabase;
+using static MimeDex.EventSystem.InventoryDatabase;
 
 namespace MimeDex.EventSystem
 {

@@ -44,7 +44,7 @@ public class AnimationCallable: MonoBehaviour, IEventCallable
         yield return 0;
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator AnimationTransitionTrigger(string name)
     {
         int currentAnimation = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
@@ -53,7 +53,7 @@ public class AnimationCallable: MonoBehaviour, IEventCallable
         yield return new WaitUntil(() => animator.GetCurrentAnimatorStateInfo(0).fullPathHash != currentAnimation);
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator AnimationTransitionToggle(string name)
     {
         int currentAnimation = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;

@@ -29,7 +29,7 @@ public class CameraCallable : MonoBehaviour, IEventCallable
 	[SerializeField]
 	protected CameraSize[] Sizes;
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator CameraToSubject(string parameters)
 	{
 		UnityEngine.Debug.LogErrorFormat(this, "CameraToSubject Deprecated! Use Center. Parameters: {0}", parameters);
@@ -41,7 +41,7 @@ public class CameraCallable : MonoBehaviour, IEventCallable
 		yield return CameraFollow.Instance.SetSubject(GameObject.Find(id), sec, Ease.InOutQuad);
 	}
 
-    [EventCallable(null, null)]
+    [EventCallable]
 	IEnumerator CameraNoSubject()
 	{
 		UnityEngine.Debug.LogError("CameraNoSubject Deprecated!", this);
@@ -49,7 +49,7 @@ public class CameraCallable : MonoBehaviour, IEventCallable
 		yield return 0;
 	}
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator CameraShake(string seconds)
 	{
 		yield return CameraFollow.Instance.Shake(seconds.ToFloat());

@@ -52,7 +52,7 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
         subscription2.Off();
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     public IEnumerator EnsureParallelUniqueEvent()
     {
         Debug.Log("Current Event: "  + lastEvent?.gameObject?.name, lastEvent);

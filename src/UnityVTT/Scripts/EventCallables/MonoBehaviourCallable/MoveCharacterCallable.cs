@@ -54,14 +54,14 @@ public class MoveCharacterCallable : MonoBehaviour, IEventCallable
         yield return 0;
     }
 	
-	[EventCallable(null, null)]
+	[EventCallable]
     IEnumerator PathfinderSpeed(string speed)
     {
         polynavAgent.maxSpeed = speed.ToFloat();
         yield return 0;
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator StopPathfinder()
     {
         polynavAgent.Stop();
@@ -70,14 +70,14 @@ public class MoveCharacterCallable : MonoBehaviour, IEventCallable
         yield return 0;
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator ResetPathfinder()
     {
         polynavAgent.maxSpeed = initialSpeed;
         yield return 0;
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator WaitPathfinder()
     {
         while (polynavAgent.hasPath)
@@ -85,7 +85,7 @@ public class MoveCharacterCallable : MonoBehaviour, IEventCallable
     }
 
     
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator WaitPathfinderDistance(string distance)
     {
         float distanceFloat = distance.ToFloat();

@@ -14,7 +14,7 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
         timeline = GetComponent<UnityEngine.Playables.PlayableDirector>();
     }
 
-	[EventCallable(null, null)]
+	[EventCallable]
     IEnumerator PlayTimeline()
     {
         timeline.Play(timeline.playableAsset, DirectorWrapMode.Hold);
@@ -22,7 +22,7 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
         yield return new WaitForSeconds((float) timeline.duration);
     }
 
-	[EventCallable(null, null)]
+	[EventCallable]
     IEnumerator TimelineGoToSecond(string position)
     {
         timeline.time = position.ToFloat();
@@ -30,7 +30,7 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
         yield return 0;
     }
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator StopAndKeepTimeline()
     {
         var uTimeline = timeline.playableAsset as UnityEngine.Timeline.TimelineAsset;
@@ -68,7 +68,7 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
     }
 
 
-	[EventCallable(null, null)]
+	[EventCallable]
     IEnumerator StopTimeline()
     {
         // wait for first frame
@@ -78,7 +78,7 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
 		timeline.Stop();
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator PauseTimeline()
     {
         yield return 0;

@@ -13,7 +13,7 @@ public class TweenPathCallable: MonoBehaviour, IEventCallable
         path = GetComponent<DOTweenPath>();
     }
 
-    [EventCallable(null, null)]
+    [EventCallable]
     IEnumerator PlayTweenPath()
     {
 		var tween = path.GetTween();

@@ -31,7 +31,7 @@ public class VideoPlayerCallable: MonoBehaviour, IEventCallable
 		Resources.UnloadAsset(request.asset);
 	}
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator WaitVideoTime(string timeString)
 	{
 		var time = timeString.ToFloat();
@@ -39,7 +39,7 @@ public class VideoPlayerCallable: MonoBehaviour, IEventCallable
 			yield return 0;
 	}
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator WaitComplete()
 	{
 		yield return new WaitWhile(() => videoPlayer.clip != null);

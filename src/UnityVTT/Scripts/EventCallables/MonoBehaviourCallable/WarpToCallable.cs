@@ -47,7 +47,7 @@ public class WarpToCallable : MonoBehaviour, IEventCallable
         yield return 0;
     }
 
-	[EventCallable(null, null)]
+	[EventCallable]
 	IEnumerator ResetWarp()
     {
         transform.position = initialPosition;

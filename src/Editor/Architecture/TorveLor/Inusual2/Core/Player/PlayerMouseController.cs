@@ -47,7 +47,7 @@ public class PlayerMouseController : MonoBehaviour
     /// </summary>
     private void OnInputChanged()
     {
-        enabled = IControl.Mode == IControl.Modes.MOUSE;
+        enabled = IControl.Mode == IControl.Modes.KeyboardMouse;
     }
 
     private void Update()

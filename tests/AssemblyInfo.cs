@@ -1,0 +1,4 @@
+using Xunit;
+
+// the engine stand-in's world is global: tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -1,0 +1,34 @@
+using System;
+using System.Reflection;
+using MimeDex.EventSystem;
+using UnityEngine;
+
+/// <summary>
+/// Base of the tests: each starts from an empty engine world and from the project's own static state as a fresh game
+/// has it.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected SceneTest()
+    {
+        EngineHost.Reset();
+        // handlers of the previous test's objects; the commands subscribe anew when the registry makes them again
+        GameEventBus.OnEvent = delegate { };
+        GameEventBus.Disabled = false;
+        SetStatic(typeof(CommandRegistry), "AvailableCommands", null);
+        SetStatic(typeof(GameStateHandler), "StateChanged", null);
+        SelectedCharacter.current = null;
+        TeleportManager.Reset();
+        IControl.Mode = IControl.Modes.KeyboardMouse;
+        SaveService.SwitchStrategy(null);
+    }
+
+    public virtual void Dispose()
+    {
+    }
+
+    private static void SetStatic(Type type, string name, object value)
+    {
+        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+    }
+}

@@ -12,7 +12,7 @@ public abstract class SceneTest : IDisposable
     protected SceneTest()
     {
         EngineHost.Reset();
-        // handlers of the previous test's objects; the commands subscribe anew when the registry makes them again
+        // handlers left by the previous test; the registry makes its commands anew (wait_event keeps the last bus event)
         GameEventBus.OnEvent = delegate { };
         GameEventBus.Disabled = false;
         SetStatic(typeof(CommandRegistry), "AvailableCommands", null);
@@ -20,6 +20,7 @@ public abstract class SceneTest : IDisposable
         SelectedCharacter.current = null;
         TeleportManager.Reset();
         IControl.Mode = IControl.Modes.KeyboardMouse;
+        IControl.Actions.ResetCursor();
         SaveService.SwitchStrategy(null);
     }
 

@@ -26,7 +26,7 @@ namespace MimeDex.EventSystem
             var function_name = node.InnerText;
             var parameter = node.Attributes["parameter"];
 
-            var currentObject = evaluator.GetBinding<GameObject>(node.Attributes["target"].Value, true);
+            var currentObject = evaluator.GetBinding<GameObject>(node.Attributes["target"]?.Value ?? "", true);
             var callbacks = currentObject != null
                 ? currentObject.GetComponents<IEventCallable>()
                 : evaluator.gameObject.GetComponents<IEventCallable>();

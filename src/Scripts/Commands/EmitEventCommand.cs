@@ -32,7 +32,7 @@ namespace MimeDex.EventSystem
             {
                 var key = element.Attributes["key"].Value;
                 var value = element.InnerText;
-                var type = (EmitEventTypes) System.Enum.Parse(typeof(EmitEventTypes), element.Attributes["type"].Value);
+                var type = (EmitEventTypes) System.Enum.Parse(typeof(EmitEventTypes), element.Attributes["type"].Value, true);
                 switch (type)
                 {
                     case EmitEventTypes.String: @params.Add(key, value); break;

@@ -129,7 +129,7 @@ namespace MimeDex.EventSystem
             else
             {
               // Pass 2 for addition and substraction
-              comparisonMatch = Regex.Match(value.Substring(1), "\\+|\\-");
+              comparisonMatch = Regex.Match(value.Substring(1), "(?<![-+*/])[+-](?![^(]*\\))", RegexOptions.RightToLeft);
               if (comparisonMatch.Success == true)
               {
                 this.Left = new Condition(value.Substring(0, comparisonMatch.Index + 1));
@@ -139,7 +139,7 @@ namespace MimeDex.EventSystem
               else
               {
                 // Pass 3 for multiplication and division
-                comparisonMatch = Regex.Match(value, @"\*|\/");
+                comparisonMatch = Regex.Match(value, @"[*/](?![^(]*\))", RegexOptions.RightToLeft);
                 if (comparisonMatch.Success == true)
                 {
                   this.Left = new Condition(value.Substring(0, comparisonMatch.Index));

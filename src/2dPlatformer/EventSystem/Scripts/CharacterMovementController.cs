@@ -132,7 +132,7 @@ namespace MimeDex.EventSystem {
 
 		public void Flip (Directions direction) {
 			CurrentDirection = direction.WithDirectionType (Type);
-			var d = (int) direction;
+			var d = (int) CurrentDirection;
 			if (FlipOppositeDirections) {
 				if (d % 3 == 0) {
 					FlipRight ();

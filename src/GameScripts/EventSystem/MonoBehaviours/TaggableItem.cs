@@ -70,10 +70,9 @@ public class TaggableItem<T>
         {
             return;
         }
-        foreach (var item in items[tag])
+        foreach (var item in new List<T>(items[tag]))
         {
-            OnDestroy(item);
-            reverseItems.Remove(item);
+            Destroy(item);
         }
         items.Remove(tag);
     }

@@ -25,6 +25,7 @@ namespace MimeDex.EventSystem {
         {
             var flag = page.Attributes["flag"];
             if(flag == null) {
+                interpreter.Flags.Clear();
                 return false;
             }
 

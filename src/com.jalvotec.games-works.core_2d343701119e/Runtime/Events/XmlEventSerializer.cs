@@ -14,6 +14,7 @@ namespace MimeDex.EventSystem
         {
             if (value == null) return;
             Xml = XMLManager.ReadXMLString(value);
+            Changed = false;
             Xml.NodeChanged += NodeChanged;
             Xml.NodeInserted += NodeInserted;
             Xml.NodeRemoved += NodeRemoved;

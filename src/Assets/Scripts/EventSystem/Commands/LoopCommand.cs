@@ -17,7 +17,7 @@ namespace MimeDex.EventSystem
     {
       evaluator.Nesting++;
       var currentNesting = evaluator.Nesting;
-      while (evaluator.Nesting == currentNesting)
+      while (evaluator.Nesting == currentNesting && !evaluator.StopExecution)
       {
         yield return evaluator.Evaluate(node.FirstChild);
 				evaluator.BackToLoop = false;

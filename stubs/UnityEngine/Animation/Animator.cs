@@ -222,7 +222,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => Set(name, value);
         public void SetInteger(string name, int value) => Set(name, value);
         public void SetTrigger(string name) => Set(name, 1f);
-        public void ResetTrigger(string name) => Set(name, 0f);
 
         private float Get(string name)
         {

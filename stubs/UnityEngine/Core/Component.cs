@@ -58,7 +58,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public Component[] GetComponents(Type type) => go.GetComponents(type);
-        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
         public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
@@ -92,7 +91,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -123,6 +121,5 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) Coroutine.StopWhere(c => c == routine); }
         public void StopAllCoroutines() => Coroutine.StopWhere(c => ReferenceEquals(c.owner, this));
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
         public bool isDone => done || (doneFrame >= 0 && Time.frameCount >= doneFrame);
         public float progress => isDone ? 1f : progressValue;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public class ResourceRequest : AsyncOperation

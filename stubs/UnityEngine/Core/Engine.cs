@@ -22,11 +22,7 @@ namespace UnityEngine
         internal static bool inFixed;
 
         public static float time => (float)(inFixed ? fixedNow : now);
-        public static double timeAsDouble => inFixed ? fixedNow : now;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-        public static float unscaledTime => time;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float fixedTime => (float)fixedNow;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
@@ -48,7 +44,6 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> scriptableObjects = new List<ScriptableObject>();
         internal static readonly List<Component> unstarted = new List<Component>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        internal static readonly List<KeyValuePair<float, Object>> timedDestroy = new List<KeyValuePair<float, Object>>();
 
         internal static void RunStarts()
         {
@@ -81,11 +76,6 @@ namespace UnityEngine
 
         internal static void ProcessDestroys()
         {
-            foreach (var entry in timedDestroy.Where(e => e.Key <= Time.time).ToList())
-            {
-                timedDestroy.Remove(entry);
-                Object.Destroy(entry.Value);
-            }
             while (pendingDestroy.Count > 0)
             {
                 var batch = pendingDestroy.ToArray();
@@ -110,7 +100,6 @@ namespace UnityEngine
             scriptableObjects.Clear();
             unstarted.Clear();
             pendingDestroy.Clear();
-            timedDestroy.Clear();
         }
     }
 

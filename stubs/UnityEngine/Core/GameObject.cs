@@ -108,7 +108,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -171,10 +170,9 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => World.objects.FirstOrDefault(g => g.tagName == tag && g.activeInHierarchy);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -183,7 +181,6 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Vector3 localPosition { get => local; set => local = value; }
         public Vector3 localScale { get => scale; set => scale = value; }
         public Vector3 lossyScale => parentTransform == null ? scale : Mul(parentTransform.lossyScale, scale);
 
@@ -222,10 +219,9 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
+            if (index < 0 || index >= children.Count) throw new ArgumentOutOfRangeException(nameof(index), "Transform child out of bounds");
             return children[index];
         }
-        public int GetSiblingIndex() => parentTransform == null ? World.objects.Where(g => g.transform.parentTransform == null).ToList().IndexOf(gameObject) : parentTransform.children.IndexOf(this);
         public bool IsChildOf(Transform parent)
         {
             for (var t = this; t != null; t = t.parentTransform) if (t == parent) return true;
@@ -246,12 +242,6 @@ namespace UnityEngine
             return null;
         }
 
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
 }

@@ -58,12 +58,6 @@ namespace UnityEngine
             World.pendingDestroy.Add(obj);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0) { Destroy(obj); return; }
-            World.timedDestroy.Add(new KeyValuePair<float, Object>(Time.time + t, obj));
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

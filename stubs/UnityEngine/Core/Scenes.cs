@@ -24,7 +24,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => sceneName ?? "";
         public int handle => handleValue;
-        public bool isLoaded => handleValue != 0 && handleValue == SceneManager.GetActiveScene().handleValue;
         public bool IsValid() => handleValue != 0;
 
         public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;

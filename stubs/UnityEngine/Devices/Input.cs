@@ -31,14 +31,11 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static void SetJoystickNames(params string[] names) => joystickNames = names ?? new string[0];
 
-        public static bool GetMouseButton(int button) => GetButton(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => GetButtonDown(MouseKey(button));
-        public static bool GetMouseButtonUp(int button) => GetButtonUp(MouseKey(button));
         public static bool GetButton(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.held;
         public static bool GetButtonDown(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.down;
         public static bool GetButtonUp(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.up;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static string[] GetJoystickNames() => (string[])joystickNames.Clone();
 
         private static string MouseKey(int button) => "\u0001mouse" + button;

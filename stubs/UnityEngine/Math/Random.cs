@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random generator = new System.Random();
 
-        public static void InitState(int seed) => generator = new System.Random(seed);
-
         // max exclusive; returns min when the range is empty, as Unity does
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive > minInclusive ? generator.Next(minInclusive, maxExclusive) : minInclusive;

@@ -30,4 +30,30 @@ public class ClickToTalkTests : SceneTest
         interpreter.Refresh();
         Assert.Equal(new Vector3(2, 0, 0), talk.Destination);
     }
+
+    [Fact]
+    public void ClickElsewhereWalksThereAndADistanceEventStartsWithoutWalking()
+    {
+        XMLInterpreter interpreter = DemoScene.Build("<event name=\"Far\"><page flag=\"distance\"><log>far</log></page></event>");
+        GameObject player = Globals.Player;
+        Vector3 atTalk = Vector3.one;
+        Application.LogCallback watch = (text, stack, type) => { if (text.Contains("far")) atTalk = player.transform.position; };
+        Application.logMessageReceived += watch;
+        EngineHost.Step();
+        Click(new Vector3(-2, 1, 0));
+        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(player.transform.position, new Vector3(-2, 1, 0)) < 0.01f, 600));
+        Click(interpreter.transform.position);
+        Assert.True(EngineHost.RunUntil(() => atTalk != Vector3.one, 60));
+        Application.logMessageReceived -= watch;
+        Assert.True(Vector3.Distance(new Vector3(-2, 1, 0), atTalk) < 0.01f, "player was at " + atTalk);
+    }
+
+    private static void Click(Vector3 worldPoint)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(worldPoint);
+        EngineHost.Step(5);
+        Input.SetMouseButton(0, true);
+        EngineHost.Step();
+        Input.SetMouseButton(0, false);
+    }
 }

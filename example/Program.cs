@@ -150,7 +150,7 @@ public static class DemoScene
     }
 
     // a serialised field the scene file would fill
-    private static void SetField(object component, string name, object value)
+    public static void SetField(object component, string name, object value)
     {
         component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .SetValue(component, value);

@@ -62,7 +62,7 @@ public class CallableTests : SceneTest
         };
         props.AddComponent<SpriteRenderer>();
         props.AddComponent<RendererSettingsCallable>();
-        Set(props.AddComponent<SkeletonAnimationCallable>(), "Animations", new[]
+        DemoScene.SetField(props.AddComponent<SkeletonAnimationCallable>(), "Animations", new[]
         {
             new SkeletonAnimationCallable.AnimationSet { Name = "jump", Animation = "Jump", Track = 1, Loop = true }
         });
@@ -72,11 +72,11 @@ public class CallableTests : SceneTest
         };
         int rings = 0;
         UnityEventName ring = new UnityEventName();
-        Set(ring, "name", "ring");
+        DemoScene.SetField(ring, "name", "ring");
         UnityEvent onRing = new UnityEvent();
         onRing.AddListener(() => rings++);
-        Set(ring, "onEvent", onRing);
-        Set(props.AddComponent<UnityEventCallable>(), "events", new[] { ring });
+        DemoScene.SetField(ring, "onEvent", onRing);
+        DemoScene.SetField(props.AddComponent<UnityEventCallable>(), "events", new[] { ring });
         BoxCollider2D box = props.AddComponent<BoxCollider2D>();
         props.AddComponent<ComponentManagerCallable>().Components = new BehaviourDictionary { { "box", box } };
         TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
@@ -92,12 +92,12 @@ public class CallableTests : SceneTest
         VideoPlayer video = props.AddComponent<VideoPlayer>();
         props.AddComponent<VideoPlayerCallable>();
         CameraCallable cameraCallable = props.AddComponent<CameraCallable>();
-        Set(cameraCallable, "ZPositions", new[] { new CameraCallable.CameraPosition { Name = "far", Z = -20, Time = 0.2f } });
-        Set(cameraCallable, "Sizes", new[]
+        DemoScene.SetField(cameraCallable, "ZPositions", new[] { new CameraCallable.CameraPosition { Name = "far", Z = -20, Time = 0.2f } });
+        DemoScene.SetField(cameraCallable, "Sizes", new[]
         {
             new CameraCallable.CameraSize { Name = "small", Size = new Rect(-4, -3, 8, 6) }
         });
-        Set(player.AddComponent<MoveCharacterCallable>(), "Journeys", new[]
+        DemoScene.SetField(player.AddComponent<MoveCharacterCallable>(), "Journeys", new[]
         {
             new MoveCharacterCallable.Journey { Name = "walk", Points = new[] { new Vector2(1, 0), new Vector2(1, 1) } },
             new MoveCharacterCallable.Journey { Name = "back", Points = new[] { new Vector2(-3, 1) } }
@@ -161,8 +161,8 @@ public class CallableTests : SceneTest
         spawn.SetActive(false);
         spawn.transform.position = new Vector3(-2, 1, 0);
         TeleportSpawnPoint point = spawn.AddComponent<TeleportSpawnPoint>();
-        Set(point, "SpawnPoint", new Vector2(-1, 0));
-        Set(point, "ArrivalPoint", new Vector2(1, 0));
+        DemoScene.SetField(point, "SpawnPoint", new Vector2(-1, 0));
+        DemoScene.SetField(point, "ArrivalPoint", new Vector2(1, 0));
         spawn.SetActive(true);
 
         Assert.Equal(new Vector3(-3, 1, 0), Globals.Player.transform.position);
@@ -178,8 +178,6 @@ public class CallableTests : SceneTest
     private static string Call(string method, string parameter = "", string target = "Props", bool wait = true)
         => "<call target=\"" + target + "\" parameter=\"" + parameter + (wait ? "" : "\" no_wait=\"") + "\">"
             + method + "</call>";
-
-    private static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
 
     private static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using DG.Tweening;
 using Game.Effects.PostProcessing;
 using MimeDex.EventSystem;
@@ -48,13 +47,13 @@ public class CameraTests : SceneTest
         CameraFollow follow = camera.GetComponent<CameraFollow>();
         GameObject distance = new GameObject("Close", typeof(BoxCollider2D));
         distance.transform.position = new Vector3(-10, 0, 0);
-        SetField(distance.AddComponent<CameraDistanceArea>(), "Params", new CameraDistanceParams { Offset = new Vector2(0, 1) });
+        DemoScene.SetField(distance.AddComponent<CameraDistanceArea>(), "Params", new CameraDistanceParams { Offset = new Vector2(0, 1) });
         GameObject size = new GameObject("Wide");
         size.transform.position = new Vector3(20, 20, 0);
         size.AddComponent<BoxCollider2D>().isTrigger = true;
         CameraSizeArea area = size.AddComponent<CameraSizeArea>();
-        SetField(area, "mapSize", new Rect(0, 0, 60, 40));
-        SetField(area, "layers", (LayerMask)1);
+        DemoScene.SetField(area, "mapSize", new Rect(0, 0, 60, 40));
+        DemoScene.SetField(area, "layers", (LayerMask)1);
         List<string> seen = new List<string>();
         EngineHost.Step();
         foreach (Vector3 to in new[] { new Vector3(0.5f, 0.5f), new Vector3(20, 0), new Vector3(20, 20), new Vector3(-10, 0), new Vector3(1, 1) })
@@ -136,10 +135,5 @@ public class CameraTests : SceneTest
         EngineHost.Step();
         interpreter.Run();
         Assert.True(EngineHost.RunUntil(() => Global<GameStateHandler>.Instance.State == GAMESTATES.NONE, 600));
-    }
-
-    private static void SetField(object component, string name, object value)
-    {
-        component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
     }
 }

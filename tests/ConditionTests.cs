@@ -1,4 +1,3 @@
-using System.Reflection;
 using MimeDex.EventSystem;
 using UnityEngine;
 using Xunit;
@@ -77,7 +76,8 @@ public class ConditionTests : SceneTest
         watch.OnActive.AddListener(() => continuous++);
         Add<ConditionVariableChangeDetector>(new GameObject("Detector"), "Condition", "V[7]").OnChange.AddListener(() => changes++);
         var baseZ = new ConditionalSpriteOrdering.ConditionalBaseZ();
-        Set(Set(baseZ, "condition", "S[4]"), "value", 7);
+        DemoScene.SetField(baseZ, "condition", "S[4]");
+        DemoScene.SetField(baseZ, "value", 7);
         Add<ConditionalSpriteOrdering>(target, "conditionalBaseZs", new[] { baseZ });
         var config = new CharacterMovementConfig { condition = "S[4]", type = CharacterMovementController.DirectionTypes.Directions4 };
         Add<ConditionalCharacterMovementConfig>(target, "configurations", new[] { config });
@@ -99,23 +99,5 @@ public class ConditionTests : SceneTest
         EngineHost.Step();
         Assert.Equal(1, continuous);
         Assert.Equal(1, changes);
-    }
-
-    // adds a component as the scene file would hold it: fields set before it wakes
-    private static T Add<T>(GameObject owner, params object[] fields) where T : Component
-    {
-        bool active = owner.activeSelf;
-        owner.SetActive(false);
-        T component = owner.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            Set(component, (string)fields[i], fields[i + 1]);
-        owner.SetActive(active);
-        return component;
-    }
-
-    private static object Set(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        return target;
     }
 }

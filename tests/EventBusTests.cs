@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using MimeDex.EventSystem;
 using UnityEngine;
 using UnityEngine.Events;
@@ -123,18 +122,5 @@ public class EventBusTests : SceneTest
         XMLInterpreter interpreter = new GameObject(name).AddComponent<XMLInterpreter>();
         interpreter.Data = data;
         return interpreter;
-    }
-
-    // adds a component as the scene file would hold it: fields set before it wakes
-    private static T Add<T>(GameObject owner, params object[] fields) where T : Component
-    {
-        bool active = owner.activeSelf;
-        owner.SetActive(false);
-        T component = owner.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            typeof(T).GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .SetValue(component, fields[i + 1]);
-        owner.SetActive(active);
-        return component;
     }
 }

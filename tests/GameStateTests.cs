@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using MimeDex.EventSystem;
 using MimeDex.SaveStorage;
 using UnityEngine;
@@ -133,18 +132,5 @@ public class GameStateTests : SceneTest
         GameObject walker = new GameObject("Walker");
         walker.AddComponent<MapEvent>();
         Add<FlipVariableStore>(walker, "FlipVariable", "V[13]", "ApplyOnLoad", true);
-    }
-
-    // adds a component as the scene file would hold it: fields set before it wakes
-    private static T Add<T>(GameObject owner, params object[] fields) where T : Component
-    {
-        bool active = owner.activeSelf;
-        owner.SetActive(false);
-        T component = owner.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            typeof(T).GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .SetValue(component, fields[i + 1]);
-        owner.SetActive(active);
-        return component;
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using MimeDex.EventSystem;
 using MimeDex.Extensions;
 using UnityEngine;
@@ -84,8 +83,8 @@ public class MovementTests : SceneTest
                 point.SetActive(false);
                 point.transform.position = new Vector3(5, 0, 0);
                 TeleportSpawnPoint spawn = point.AddComponent<TeleportSpawnPoint>();
-                SetField(spawn, "SpawnPoint", new Vector2(1, name.Length));
-                SetField(spawn, "ArrivalPoint", new Vector2(-1, 0));
+                DemoScene.SetField(spawn, "SpawnPoint", new Vector2(1, name.Length));
+                DemoScene.SetField(spawn, "ArrivalPoint", new Vector2(-1, 0));
                 point.SetActive(true);
             }
         });
@@ -103,10 +102,5 @@ public class MovementTests : SceneTest
     private static void Near(Vector3 expected, GameObject subject)
     {
         Assert.True(Vector3.Distance(expected, subject.transform.position) < 0.01f, subject.name + " at " + subject.transform.position);
-    }
-
-    private static void SetField(object component, string name, object value)
-    {
-        component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
     }
 }

@@ -28,6 +28,18 @@ public abstract class SceneTest : IDisposable
     {
     }
 
+    // adds a component as the scene file would hold it: fields set before it wakes
+    protected static T Add<T>(GameObject owner, params object[] fields) where T : Component
+    {
+        bool active = owner.activeSelf;
+        owner.SetActive(false);
+        T component = owner.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2)
+            DemoScene.SetField(component, (string)fields[i], fields[i + 1]);
+        owner.SetActive(active);
+        return component;
+    }
+
     private static void SetStatic(Type type, string name, object value)
     {
         type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

@@ -72,6 +72,14 @@ public class CameraTests : SceneTest
             "(1.00, 1.00, -10.00)" }, seen);
         Assert.NotEqual(seen[4], shaken.ToString());
         Assert.Equal(seen[4], camera.position.ToString());
+
+        // a perspective camera teleported to a distance where the view is wider than the map stays at its centre
+        TeleportManager.Teleport(DemoScene.SceneName, new Params { { "cameraZ", -20f } });
+        EngineHost.Step();
+        Camera.main.orthographic = false;
+        DemoScene.SetField(Camera.main.GetComponent<CameraFollow>(), "MapSize", new Rect(-2, -2, 10, 8));
+        EngineHost.Step(3);
+        Assert.Equal("(3.00, 2.00, -20.00)", Camera.main.transform.position.ToString());
     }
 
     [Fact]

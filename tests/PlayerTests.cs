@@ -80,9 +80,11 @@ public class PlayerTests : SceneTest
         Input.SetAxis("Vertical", -1);
         EngineHost.Step();
         Assert.Equal(PlayerStateMachine.MouseControl, player.State);
+        float y = player.transform.position.y;
         IControl.Mode = IControl.Modes.Joypad;
         EngineHost.Step(2);
         Assert.Equal(PlayerStateMachine.KeyboardControl, player.State);
+        Assert.Equal(y - 2 * player.MoveSpeed * Time.deltaTime, player.transform.position.y, 4);
         Assert.False(player.agent.hasPath);
         Assert.Equal(Directions.South, player.GetComponent<CharacterMovementController>().CurrentDirection);
         Input.SetAxis("Vertical", 0);

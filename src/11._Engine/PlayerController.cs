@@ -120,6 +120,8 @@ public class PlayerController : MapEvent, IEventCallable
                 break;
             case PlayerStateMachine.KeyboardControl:
                 //If something changes, this don't forget to update CurrentDirection getter
+                ActualSpeed = InputAxis.magnitude;
+                transform.position += (Vector3)(InputAxis * MoveSpeed * Time.deltaTime);
                 break;
             default:
                 ActualSpeed = 0;

@@ -90,7 +90,6 @@ public class CameraFollow : Singleton<CameraFollow> {
 		remoteControl = false;
 		SubjectCurrentOffset = SubjectOffset;
 		referenceSubjectCurrentOffset = SubjectOffset;
-		RefreshMapSizeCache();
         if (TeleportManager.HasParam("cameraZ"))
         {
             InitialDistance = TeleportManager.Param<float>("cameraZ");
@@ -104,9 +103,11 @@ public class CameraFollow : Singleton<CameraFollow> {
 		}
 		if (subject != null) {
 			transform.position = new Vector3 (this.SubjectPosition.x, this.SubjectPosition.y, InitialDistance);
+			RefreshMapSizeCache();
 			TrackPlayer ();
 		} else {
 			transform.position = new Vector3 (transform.position.x, transform.position.y, InitialDistance);
+			RefreshMapSizeCache();
 		}
 	}
 		

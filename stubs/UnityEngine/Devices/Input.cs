@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Input): the host sets the mouse, buttons, axes and joysticks
 // (SetMouseButton, SetButton, SetAxis, SetJoystickNames, mousePosition); the game reads them as in Unity.
-// A press or release the host makes between two frames is seen as Down / Up during exactly the next frame.
+// A press the host makes between two frames is seen as Down during exactly the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         private class Button
         {
-            public bool held, pressed, released, down, up;
+            public bool held, pressed, down;
         }
 
         private static readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
@@ -24,7 +24,6 @@ namespace UnityEngine
         {
             if (!buttons.TryGetValue(name, out var b)) buttons[name] = b = new Button();
             if (down && !b.held) b.pressed = true;
-            if (!down && b.held) b.released = true;
             b.held = down;
         }
 
@@ -32,9 +31,7 @@ namespace UnityEngine
         public static void SetJoystickNames(params string[] names) => joystickNames = names ?? new string[0];
 
         public static bool GetMouseButtonDown(int button) => GetButtonDown(MouseKey(button));
-        public static bool GetButton(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.held;
         public static bool GetButtonDown(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.down;
-        public static bool GetButtonUp(string buttonName) => buttons.TryGetValue(buttonName, out var b) && b.up;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static string[] GetJoystickNames() => (string[])joystickNames.Clone();
 
@@ -46,8 +43,7 @@ namespace UnityEngine
             foreach (var b in buttons.Values)
             {
                 b.down = b.pressed;
-                b.up = b.released;
-                b.pressed = b.released = false;
+                b.pressed = false;
             }
         }
 

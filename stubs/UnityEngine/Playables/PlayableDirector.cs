@@ -60,8 +60,6 @@ namespace UnityEngine.Playables
             Play();
         }
 
-        public void Pause() => playing = false;
-
         public void Stop()
         {
             playing = false;

@@ -21,7 +21,6 @@ namespace UnityEngine.Video
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = clip != null;
-        public void Pause() => isPlaying = false;
 
         public void Stop()
         {

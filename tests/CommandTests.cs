@@ -89,7 +89,8 @@ public class CommandTests : SceneTest
         module.EachLineValue = new[] { "<document><params><param name=\"say\" type=\"0\"/><param name=\"speed\" type=\"1\"/>"
             + "<param name=\"at\" type=\"2\"/><param name=\"to\" type=\"3\"/><param name=\"who\" type=\"4\"/><param name=\"test\" type=\"5\"/>"
             + "<param name=\"body\" type=\"6\"/></params><module><log>in</log><warp subject=\"$who\">$at</warp>"
-            + "<if condition=\"$test\"><slot>$body</slot></if></module></document>" };
+            + "<if condition=\"$test\"><slot>$body</slot></if><if condition=\"0\"/><elseif condition=\"$test\"><set operation=\"S[2]=1\"/></elseif>"
+            + "</module></document>" };
         module.Refresh();
         XMLInterpreter interpreter = Start("<module id=\"m\"><param name=\"say\">Hi</param><param name=\"speed\">2.5</param>"
             + "<param name=\"at\">4,1</param><param name=\"to\">1,2,3</param><param name=\"who\">hero</param>"
@@ -106,6 +107,7 @@ public class CommandTests : SceneTest
         Assert.Equal(("Hi", 2.5f, new Vector2(4, 1), new Vector3(1, 2, 3)), Logged("in").Probe);
         Assert.Equal(new Vector3(4, 1, 0), Globals.Player.transform.position);
         Assert.Equal(1, Game.GetSwitch(1));
+        Assert.Equal(1, Game.GetSwitch(2));
         Assert.Null(interpreter.FallbackBindable);
     }
 
@@ -144,6 +146,7 @@ public class CommandTests : SceneTest
 
         Assert.InRange(Logged("waited").Time - Logged("start").Time, 0.5f, 0.55f);
         Game.SetSwitch(1, 1);
+        GameEventBus.DispatchEvent(GameEventBus.EventNames.Tap);
         EngineHost.Step(10);
         Assert.Null(emitted);
         GameEventBus.DispatchEvent(GameEventBus.EventNames.Tap);

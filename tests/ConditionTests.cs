@@ -41,6 +41,7 @@ public class ConditionTests : SceneTest
     [InlineData("2*-3", -6)]
     [InlineData("10-(2-3)", 11)]
     [InlineData("(2-3)-1", -2)]
+    [InlineData("(2+3)*(1+1)", 10)]
     public void OperatorsFollowArithmeticAndLogicRules(string condition, int value)
     {
         DemoScene.Build("<event><page/></event>");

@@ -37,6 +37,10 @@ public class MovementTests : SceneTest
         Assert.True(Vector3.Distance(new Vector3(1, 2, 0), box.transform.position) > 1);
         EngineHost.Step(40);
         Near(new Vector3(1, 2, 0), box);
+
+        interpreter.StartCoroutine(interpreter.MoveTo(new Vector3(1, 1, 2)));
+        Assert.True(EngineHost.RunUntil(() => !interpreter.ForcedMovement, 300));
+        Near(new Vector3(1, 1, 2), interpreter.gameObject);
     }
 
     [Theory]

@@ -64,7 +64,7 @@ public class MapEvent : MonoBehaviour, IMovingObject
 
         while (transform.position != position)
         {
-            transform.position = Vector2.MoveTowards(transform.position, position, MoveSpeed * Time.fixedDeltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, position, MoveSpeed * Time.fixedDeltaTime);
             yield return new WaitForFixedUpdate();
         }
 

@@ -110,7 +110,7 @@ namespace MimeDex.EventSystem
         if (value.IsNullOrEmpty()) this.Left = new ComplexLiteral(value);
         else
         {
-          var nested = Regex.Match(value, @"^\(.*\)$");
+          var nested = Regex.Match(value, @"^\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\)$");
           if (nested.Success)
           {
             var nestedConditions = value.Substring(1, value.Length - 2);

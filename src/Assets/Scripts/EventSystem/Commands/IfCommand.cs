@@ -29,7 +29,7 @@ namespace MimeDex.EventSystem
         {
           if (nextSibling.Name == "elseif")
           {
-            conditionText = ((XmlNode)nextSibling.Attributes["condition"]).Value;
+            conditionText = evaluator.GetParameter<string>(((XmlNode)nextSibling.Attributes["condition"]).Value);
             condition = ConditionParser.ParseExpression(conditionText);
             if (condition)
             {

@@ -32,6 +32,7 @@ namespace MimeDex.EventSystem
 
     private IEnumerator WaitEvent(string eventName)
     {
+			lastEvent = null;
 			yield return new WaitUntil(() => lastEvent == eventName);
     }
 	}

@@ -200,7 +200,7 @@ namespace MimeDex.EventSystem {
         }
 
         public void SoftReset() {
-            state = GAMESTATES.NONE;
+            State = GAMESTATES.NONE;
             ResetTemporaryVariables();
             UnsetItem();
         }

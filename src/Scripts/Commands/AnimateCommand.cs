@@ -17,6 +17,11 @@ namespace MimeDex.EventSystem
         {
             var target = evaluator.GetParameter<string>(node.InnerText);
             var animator = evaluator.GetBinding<Animator>(target, true);
+            if (animator == null)
+            {
+                Debug.LogErrorFormat(evaluator.gameObject, "No Animator for \"{0}\"", target);
+                return null;
+            }
             var animationName = node.Attributes["name"].Value;
             var mixTime = node.Attributes["mix"] != null ? node.Attributes["mix"].Value.ToFloat() : -1.0f;
             var isFixedTime = node.Attributes["seconds"] != null;

@@ -28,6 +28,7 @@ public static class TeleportManager
             var progress = 0.5f * async.progress / 0.9f;
             OnLoadProgress(progress);
             Debug.Log($"<Loading Map : {(100 * progress).ToString("F0")}>");
+            yield return null;
         }
         
         var perc = 0.5f;
@@ -37,7 +38,7 @@ public static class TeleportManager
             perc = Mathf.Lerp(perc, 1, 0.05f);
             OnLoadProgress(perc);
             Debug.Log($"<Loading Map : {(100 * perc).ToString("F0")}>");
-            if (async.progress >= 1)
+            if (async.progress >= 0.9f)
             {
 
                 Debug.Log("<Loading Complete : 100>");

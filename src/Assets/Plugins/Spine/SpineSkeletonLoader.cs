@@ -41,8 +41,8 @@ public class SpineSkeletonsLoader : MonoBehaviour
             return allSkeletonAssets;
         });
 
-        OnAssetsLoaded?.Invoke();
         IsAllSkeletonAssetsLoaded = true;
+        OnAssetsLoaded?.Invoke();
         Debug.Log("Skeleton data loading process ---> Completed.");
         PerformanceLogger.EndLogger("SkeletonData");
     }

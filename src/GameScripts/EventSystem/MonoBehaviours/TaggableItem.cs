@@ -31,7 +31,11 @@ public class TaggableItem<T>
             }
             items[tag].Add(item);
         }
-        reverseItems[item] = new HashSet<string>(tags);
+        if (!reverseItems.ContainsKey(item))
+        {
+            reverseItems[item] = new HashSet<string>();
+        }
+        reverseItems[item].UnionWith(tags);
     }
 
     public void Add(T item, params string[] tags)

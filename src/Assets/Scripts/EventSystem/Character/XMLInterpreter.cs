@@ -576,7 +576,7 @@ public class EventCallableAttribute : Attribute
         {
             foreach (System.Reflection.MethodInfo method in type.GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
             {
-                Attribute attribute = Attribute.GetCustomAttribute(method, typeof(EventCallableAttribute));
+                Attribute attribute = Attribute.GetCustomAttributes(method, typeof(EventCallableAttribute)).FirstOrDefault();
                 if (attribute != null)
                     dic.Add(new CallableInfo(method, attribute as EventCallableAttribute));
             }

@@ -22,6 +22,8 @@ public class VideoPlayerCallable: MonoBehaviour, IEventCallable
 		yield return new WaitUntil(() => request.isDone);
 
 		videoPlayer.clip = request.asset as VideoClip;
+		if (videoPlayer.clip == null)
+			yield break;
 		videoPlayer.Play();
 
 		yield return new WaitUntil(() => videoPlayer.isPlaying);

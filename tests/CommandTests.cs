@@ -90,7 +90,7 @@ public class CommandTests : SceneTest
             + "<param name=\"at\" type=\"2\"/><param name=\"to\" type=\"3\"/><param name=\"who\" type=\"4\"/><param name=\"test\" type=\"5\"/>"
             + "<param name=\"body\" type=\"6\"/></params><module><log>in</log><warp subject=\"$who\">$at</warp>"
             + "<if condition=\"$test\"><slot>$body</slot></if><if condition=\"0\"/><elseif condition=\"$test\"><set operation=\"S[2]=1\"/></elseif>"
-            + "</module></document>" };
+            + "<wait_until>$test</wait_until></module></document>" };
         module.Refresh();
         XMLInterpreter interpreter = Start("<module id=\"m\"><param name=\"say\">Hi</param><param name=\"speed\">2.5</param>"
             + "<param name=\"at\">4,1</param><param name=\"to\">1,2,3</param><param name=\"who\">hero</param>"
@@ -108,6 +108,7 @@ public class CommandTests : SceneTest
         Assert.Equal(new Vector3(4, 1, 0), Globals.Player.transform.position);
         Assert.Equal(1, Game.GetSwitch(1));
         Assert.Equal(1, Game.GetSwitch(2));
+        Assert.DoesNotContain(log, e => e.Text.StartsWith("Exception ParseError"));
         Assert.Null(interpreter.FallbackBindable);
     }
 

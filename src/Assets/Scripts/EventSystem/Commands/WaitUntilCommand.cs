@@ -10,7 +10,7 @@ namespace MimeDex.EventSystem
 
 		public YieldInstruction Evaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
-			return evaluator.StartCoroutine(Wait(node.InnerText));
+			return evaluator.StartCoroutine(Wait(evaluator.GetParameter<string>(node.InnerText)));
     }
 
 		private IEnumerator Wait(string condition)

@@ -374,7 +374,7 @@ public class CameraFollow : Singleton<CameraFollow> {
 	#region Shake
 	public IEnumerator Shake(float seconds)
 	{
-		var tween = transform.gameObject.transform.DOShakePosition (seconds,Vector3.left*0.5f);
+		var tween = transform.DOShakePosition (seconds,Vector3.left*0.5f);
 		yield return tween.WaitForCompletion ();
 	}
 	#endregion
@@ -398,11 +398,11 @@ public class CameraFollow : Singleton<CameraFollow> {
 	}
 
 	public static Rect GetCameraSize (Camera cameraComponent) {
-		var near = cameraComponent.ViewportPointToRay (new Vector3 (0, 0, 0));
-		var far = cameraComponent.ViewportPointToRay (new Vector3 (1, 1, 0));
+		var bottomLeft = cameraComponent.ViewportPointToRay (new Vector3 (0, 0, 0));
+		var topRight = cameraComponent.ViewportPointToRay (new Vector3 (1, 1, 0));
 		return new Rect () {
-			min = near.origin,
-			max = far.origin
+			min = bottomLeft.origin,
+			max = topRight.origin
 		};
 	}
 	public Rect CameraRect {
@@ -418,15 +418,15 @@ public class CameraFollow : Singleton<CameraFollow> {
 		var cameraProjectionRect = GetProjectionAtDistance(0);
 		var cameraRect = CameraRect;
 		var reduce = cameraProjectionRect.size - cameraRect.size;
-		MapSizeOnCamera = new Rect(MapSize.position + reduce/2, MapSize.size - (cameraProjectionRect.size-cameraRect.size));
+		MapSizeOnCamera = new Rect(MapSize.position + reduce/2, MapSize.size - reduce);
 	}
 
 	public static Rect GetCameraProjectionAtDistance (Camera cameraComponent, float z) {
-		var near = cameraComponent.ViewportPointToRay (new Vector3 (0, 0, 0));
-		var far = cameraComponent.ViewportPointToRay (new Vector3 (1, 1, 0));
+		var bottomLeft = cameraComponent.ViewportPointToRay (new Vector3 (0, 0, 0));
+		var topRight = cameraComponent.ViewportPointToRay (new Vector3 (1, 1, 0));
 		return new Rect () {
-			min = GetPointAtHeight(near,z),
-			max = GetPointAtHeight(far,z)
+			min = GetPointAtHeight(bottomLeft,z),
+			max = GetPointAtHeight(topRight,z)
 		};
 	}
 

@@ -122,7 +122,7 @@ namespace MimeDex.EventSystem
             var comparisonMatch = Regex.Match(value, @"==|!=|>=|<=|>|<");
             if (comparisonMatch.Success == true && comparisonMatch.Index != 0)
             {
-              this.Left = strict ? (Expression)new ComplexLiteral(value.Substring(0, comparisonMatch.Index)) : new Assignment(value.Substring(0, comparisonMatch.Index));
+              this.Left = strict ? new ComplexLiteral(value.Substring(0, comparisonMatch.Index)) : new Assignment(value.Substring(0, comparisonMatch.Index));
               this.Center = new Operator(value.Substring(comparisonMatch.Index, comparisonMatch.Length));
               this.Right = new Condition(value.Substring(comparisonMatch.Index + comparisonMatch.Length), strict);
             }
@@ -146,7 +146,7 @@ namespace MimeDex.EventSystem
                   this.Center = new Operator(value.Substring(comparisonMatch.Index, comparisonMatch.Length));
                   this.Right = new Condition(value.Substring(comparisonMatch.Index + comparisonMatch.Length));
                 }
-                else this.Left = strict ? (Expression)new ComplexLiteral(value) : new Assignment(value);
+                else this.Left = strict ? new ComplexLiteral(value) : new Assignment(value);
               }
             }
           }
@@ -419,8 +419,7 @@ namespace MimeDex.EventSystem
 
     public static bool ParseExpression(string expression, bool strict = false)
     {
-      var parsedExpression = Parse(expression, strict);
-      return parsedExpression.Evaluate() > 0;
+      return Parse(expression, strict).Evaluate() > 0;
     }
   }
 }

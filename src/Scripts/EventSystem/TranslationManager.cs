@@ -48,8 +48,7 @@ namespace MimeDex.EventSystem
     {
       get
       {
-        var term = this.GetTerm(key);
-        return term ?? "Missing Key \"" + key + "\"";
+        return this.GetTerm(key) ?? "Missing Key \"" + key + "\"";
       }
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class XMLManager
 {
-	public static XmlDocument ReadXML(string filename) => System.IO.File.ReadAllText(filename) is string allText ? ReadXMLString<XmlDocument>(allText) : new XmlDocument();
+	public static XmlDocument ReadXML(string filename) => ReadXMLString<XmlDocument>(System.IO.File.ReadAllText(filename));
     public static XmlDocument ReadXML(TextAsset file) => ReadXML<XmlDocument>(file);
 
     public static T ReadXML<T>(TextAsset file) where T : XmlDocument, new()

@@ -8,12 +8,12 @@ namespace MimeDex.EventSystem
 	{
     public string Name { get { return "flip"; } }
 
-		private readonly int[] ClockwiseDirections = new[]{1, 4, 7, 8, 9, 6, 3, 2};
+		private readonly int[] ClockwiseDirections = new[]{(int)Directions.SouthWest, (int)Directions.West, (int)Directions.NorthWest, (int)Directions.North, (int)Directions.NorthEast, (int)Directions.East, (int)Directions.SouthEast, (int)Directions.South};
 
 		public YieldInstruction Evaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
       var subject = node.InnerText;
-      var direction = (Directions)((XmlNode)node.Attributes["direction"]).Value.ToInteger();
+      var direction = (Directions)node.Attributes["direction"].Value.ToInteger();
 
       var obj = subject.IsNullOrEmpty() ? evaluator.gameObject : evaluator.GetBinding<GameObject>(subject);
 

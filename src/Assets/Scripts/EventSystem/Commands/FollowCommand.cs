@@ -22,10 +22,10 @@ namespace MimeDex.EventSystem
 
 		private IEnumerator StartJourney(XmlNode node, ICommandEvaluator evaluator)
     {
-      var subject = ((XmlNode)node.Attributes["subject"]).Value;
+      var subject = node.Attributes["subject"].Value;
 
 			var polynavAgent = evaluator.GetBinding<PolyNavAgent>(evaluator.GetParameter<string>(subject));
-			var target = evaluator.GetBinding<GameObject>(((XmlNode)node.Attributes["target"]).Value);
+			var target = evaluator.GetBinding<GameObject>(node.Attributes["target"].Value);
       var player = polynavAgent.GetComponent<PlayerController>();
 
       var destination = (Vector2)target.transform.position;
@@ -33,8 +33,8 @@ namespace MimeDex.EventSystem
 			{
 				if (!AttractionPoint.HasValue)
 				{
-					var distance = evaluator.GetParameter<float>(((XmlNode)node.Attributes["distance"]).Value);
-					var arrivalOffset = node.Attributes["arrivalOffset"] != null ? evaluator.GetParameter<float>(((XmlNode)node.Attributes["arrivalOffset"]).Value) : distance;
+					var distance = evaluator.GetParameter<float>(node.Attributes["distance"].Value);
+					var arrivalOffset = node.Attributes["arrivalOffset"] != null ? evaluator.GetParameter<float>(node.Attributes["arrivalOffset"].Value) : distance;
 					
 					var point = (Vector2)polynavAgent.transform.position;
 					var delta = (Vector2)target.transform.position - point;

@@ -15,7 +15,7 @@ namespace MimeDex.EventSystem
 
     private IEnumerator InnerEvaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
-      var conditionText = evaluator.GetParameter<string>(((XmlNode)node.Attributes["condition"]).Value);
+      var conditionText = evaluator.GetParameter<string>(node.Attributes["condition"].Value);
       var condition = ConditionParser.ParseExpression(conditionText);
 
 			if (condition)
@@ -29,7 +29,7 @@ namespace MimeDex.EventSystem
         {
           if (nextSibling.Name == "elseif")
           {
-            conditionText = evaluator.GetParameter<string>(((XmlNode)nextSibling.Attributes["condition"]).Value);
+            conditionText = evaluator.GetParameter<string>(nextSibling.Attributes["condition"].Value);
             condition = ConditionParser.ParseExpression(conditionText);
             if (condition)
             {

@@ -20,7 +20,7 @@ namespace MimeDex.EventSystem
 
 		private IEnumerator StartJourney(XmlNode node, ICommandEvaluator evaluator)
     {
-      var subject = ((XmlNode)node.Attributes["subject"]).Value;
+      var subject = node.Attributes["subject"].Value;
       var polynavAgent = evaluator.GetBinding<PolyNavAgent>(evaluator.GetParameter<string>(subject));
       var player = polynavAgent.GetComponent<PlayerController>();
 

@@ -14,9 +14,9 @@ namespace MimeDex.EventSystem
 
 		public ParsedParameter(XmlNode node)
 		{
-			Name = ((XmlNode)node.Attributes["name"]).Value;
-			Type = (ModuleParamsTypes)((XmlNode)node.Attributes["type"]).Value.ToInteger();
-			DefaultValue = ((XmlNode)node.Attributes["default"])?.Value;
+			Name = node.Attributes["name"].Value;
+			Type = (ModuleParamsTypes)node.Attributes["type"].Value.ToInteger();
+			DefaultValue = node.Attributes["default"]?.Value;
 		}
 	}
 
@@ -31,7 +31,7 @@ namespace MimeDex.EventSystem
 
     private IEnumerator InnerEvaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
 		{
-			var id = ((XmlNode)node.Attributes["id"]).Value;
+			var id = node.Attributes["id"].Value;
 			
       var module = evaluator.GetBinding<EventModule>(id);
 
@@ -47,7 +47,7 @@ namespace MimeDex.EventSystem
 			var moduleParams = EventModule.ParseParams(module.Params);
 			foreach (XmlNode childNode in node.ChildNodes)
       {
-				var name = ((XmlNode)childNode.Attributes["name"]).Value;
+				var name = childNode.Attributes["name"].Value;
         var parsedParameter = moduleParams[name];
 
 				switch (parsedParameter.Type)

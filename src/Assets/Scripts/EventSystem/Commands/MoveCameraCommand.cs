@@ -12,8 +12,8 @@ namespace MimeDex.EventSystem
     {
 			var cameraFollow = Camera.main.GetComponent<CameraFollow>();
 
-      bool hasZ = !((XmlNode)node.Attributes["z"]).Value.IsBlank();
-      var zValueSet = hasZ ? ((XmlNode)node.Attributes["z"]).Value.ToFloat() : cameraFollow.InitialDistance;
+      bool hasZ = !node.Attributes["z"].Value.IsBlank();
+      var zValueSet = hasZ ? node.Attributes["z"].Value.ToFloat() : cameraFollow.InitialDistance;
 
       if (node.Attributes["reset"] != null)
       {
@@ -24,12 +24,12 @@ namespace MimeDex.EventSystem
         zValueSet = cameraFollow.transform.position.z;
       }
 
-      var timeToMove = ((XmlNode)node.Attributes["time"]).Value.ToFloat();
-			var ease = (Ease)((XmlNode)node.Attributes["ease"]).Value.ToInteger();
+      var timeToMove = node.Attributes["time"].Value.ToFloat();
+			var ease = (Ease)node.Attributes["ease"].Value.ToInteger();
 
 			var parameters = Params.Put();
 
-			if (((XmlNode)node.Attributes["position"]).Value.IsBlank())
+			if (node.Attributes["position"].Value.IsBlank())
       {
 				if (node.Attributes["relative"] != null && hasZ)
 				{
@@ -39,7 +39,7 @@ namespace MimeDex.EventSystem
       }
 			else
       {
-        var position = ((XmlNode)node.Attributes["position"]).Value.AsVector2();
+        var position = node.Attributes["position"].Value.AsVector2();
         
 				var target = new Vector3(position.x, position.y, zValueSet);
 
@@ -66,8 +66,7 @@ namespace MimeDex.EventSystem
 
 			if (node.Attributes["offset"] != null)
 			{
-				var offset = ((XmlNode)node.Attributes["offset"]).Value.AsVector3();
-				parameters.Add("offset", offset);
+				parameters.Add("offset", node.Attributes["offset"].Value.AsVector3());
 			}
 
       cameraFollow.StopMove(parameters.Keys);

@@ -15,19 +15,19 @@ namespace MimeDex.EventSystem
       for (int i = 0; i < node.ChildNodes.Count; i++)
 				points[i] = evaluator.GetParameter<Vector3>(node.ChildNodes[i].InnerText);
 
-			var subject = evaluator.GetParameter<string>(((XmlNode)node.Attributes["subject"]).Value);
+			var subject = evaluator.GetParameter<string>(node.Attributes["subject"].Value);
 
 			var agentObject = evaluator.GetBinding<GameObject>(subject);
-			var ease = (Ease)((XmlNode)node.Attributes["ease"]).Value.ToInteger();
+			var ease = (Ease)node.Attributes["ease"].Value.ToInteger();
       
       Tweener tween;
       if (points.Length == 1)
       {
-        tween = agentObject.transform.DOMove(points[0], ((XmlNode)node.Attributes["time"]).Value.ToFloat()).SetEase(ease);
+        tween = agentObject.transform.DOMove(points[0], node.Attributes["time"].Value.ToFloat()).SetEase(ease);
       }
       else
       {
-        tween = agentObject.transform.DOPath(points, ((XmlNode)node.Attributes["time"]).Value.ToFloat(), PathType.Linear, PathMode.Full3D, 10).SetEase(ease);
+        tween = agentObject.transform.DOPath(points, node.Attributes["time"].Value.ToFloat(), PathType.Linear, PathMode.Full3D, 10).SetEase(ease);
       }
 
 			if (node.Attributes["relative"] != null)

@@ -9,7 +9,7 @@ namespace MimeDex.EventSystem
 
     public YieldInstruction Evaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
-			var operation = evaluator.GetParameter<string>(((XmlNode)node.Attributes["operation"]).Value);
+			var operation = evaluator.GetParameter<string>(node.Attributes["operation"].Value);
       var assignment = ConditionParser.ParseAssignment(operation);
       assignment.Evaluate();
 

@@ -21,9 +21,7 @@ namespace MimeDex.EventSystem
 			if (spawnAttribute != null)
 				parameters["spawnPoint"] = spawnAttribute.Value;
 
-			var transition = GAMESTATES.TELEPORTING;
-
-			yield return TeleportManager.Teleport(node.InnerText, parameters, transition);
+			yield return TeleportManager.Teleport(node.InnerText, parameters, GAMESTATES.TELEPORTING);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace MimeDex.EventSystem
 
     public YieldInstruction Evaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
-			var subject = evaluator.GetParameter<string>(((XmlNode)node.Attributes["subject"]).Value);
+			var subject = evaluator.GetParameter<string>(node.Attributes["subject"].Value);
 
       var obj = evaluator.GetBinding<GameObject>(subject);
 
@@ -17,7 +17,7 @@ namespace MimeDex.EventSystem
 
       if (node.Attributes["target"] != null)
       {
-        var target = evaluator.GetBinding<GameObject>(((XmlNode)node.Attributes["target"]).Value);
+        var target = evaluator.GetBinding<GameObject>(node.Attributes["target"].Value);
         position += (Vector2)target.transform.position;
       }
 

@@ -40,9 +40,9 @@ public class TeleportSpawnPoint : MonoBehaviour, IEventCallable
     }
 
     [EventCallable()]
-    private IEnumerator Teleport(string mapName)
+    private IEnumerator Teleport(string arguments)
     {
-        string[] parameters = mapName.Split(',');
+        string[] parameters = arguments.Split(',');
         yield return TeleportManager.Teleport(parameters[0], ParseParams(parameters), GAMESTATES.TELEPORTING);
     }
 

@@ -7,7 +7,7 @@ namespace MimeDex.EventSystem {
 
         void Play(string animationName, int layer, float normalizedTime);
 
-        void CrossFade(string animationName, float normalizedTime);
+        void CrossFade(string animationName, float duration);
 
 
         IEnumerator CrossFadeAndWait(string animationName, float duration);

@@ -73,13 +73,13 @@ namespace MimeDex.EventSystem {
             }
             set {
                 if (state != value) {
-                    GAMESTATES temp = state;
+                    GAMESTATES oldValue = state;
                     if(value != GAMESTATES.NONE && state != GAMESTATES.NONE) {
                         Debug.LogWarningFormat("Changing from two active states!!! Very dangerous! From {0} to {1}", state.ToString(), value.ToString());
                     }
                     state = value;
                     if (StateChanged != null) {
-                        StateChanged(state, temp);
+                        StateChanged(state, oldValue);
                     }
                 }
             }

@@ -29,13 +29,13 @@ namespace MimeDex.EventSystem
 
         private static ISaveManager currentStrategy;
 
-        private static ISaveAdapter _current;
+        private static ISaveAdapter currentAdapter;
         public static ISaveAdapter CurrentAdapter {
             get {
-                if(_current == null) {
-                    _current = typeof(ISaveAdapter).Instantiate<ISaveAdapter>();
+                if(currentAdapter == null) {
+                    currentAdapter = typeof(ISaveAdapter).Instantiate<ISaveAdapter>();
                 }
-                return _current;
+                return currentAdapter;
             }
         }
 
@@ -68,23 +68,23 @@ namespace MimeDex.EventSystem
 
 
 
-        public static async Task SaveAsync(string current) {
+        public static async Task SaveAsync(string slotName) {
             IsSaving = true;
             try {
-                OnSaveStart(current);
-                await CurrentAdapter.SaveAsync(current);
-                OnSaveComplete(current);
+                OnSaveStart(slotName);
+                await CurrentAdapter.SaveAsync(slotName);
+                OnSaveComplete(slotName);
             } finally {
                 IsSaving = false;
             }
         }
 
-        public static void Save(string current) {
+        public static void Save(string slotName) {
             IsSaving = true;
             try {
-                OnSaveStart(current);
-                CurrentAdapter.Save(current);
-                OnSaveComplete(current);
+                OnSaveStart(slotName);
+                CurrentAdapter.Save(slotName);
+                OnSaveComplete(slotName);
             } finally {
                 IsSaving = false;
             }

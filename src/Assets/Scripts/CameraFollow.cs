@@ -104,7 +104,7 @@ public class CameraFollow : Singleton<CameraFollow> {
 		if (subject != null) {
 			transform.position = new Vector3 (this.SubjectPosition.x, this.SubjectPosition.y, InitialDistance);
 			RefreshMapSizeCache();
-			TrackPlayer ();
+			TrackSubject ();
 		} else {
 			transform.position = new Vector3 (transform.position.x, transform.position.y, InitialDistance);
 			RefreshMapSizeCache();
@@ -145,7 +145,7 @@ public class CameraFollow : Singleton<CameraFollow> {
 			if (remoteControl) {
 				return;
 			}
-			TrackPlayer ();
+			TrackSubject ();
 		}
 	}
 
@@ -154,11 +154,11 @@ public class CameraFollow : Singleton<CameraFollow> {
 			return;
 		}
 		if (subject != null) {
-			TrackPlayer ();
+			TrackSubject ();
 		}
 	}
 
-	private void TrackPlayer() {
+	private void TrackSubject() {
 		float targetX = transform.position.x;
 		float targetY = transform.position.y;
 

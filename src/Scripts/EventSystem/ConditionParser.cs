@@ -119,32 +119,32 @@ namespace MimeDex.EventSystem
           else
           {
             // pass 1 for comparison operators
-            var comparisonMatch = Regex.Match(value, @"==|!=|>=|<=|>|<");
-            if (comparisonMatch.Success == true && comparisonMatch.Index != 0)
+            var operatorMatch = Regex.Match(value, @"==|!=|>=|<=|>|<");
+            if (operatorMatch.Success == true && operatorMatch.Index != 0)
             {
-              this.Left = strict ? new ComplexLiteral(value.Substring(0, comparisonMatch.Index)) : new Assignment(value.Substring(0, comparisonMatch.Index));
-              this.Center = new Operator(value.Substring(comparisonMatch.Index, comparisonMatch.Length));
-              this.Right = new Condition(value.Substring(comparisonMatch.Index + comparisonMatch.Length), strict);
+              this.Left = strict ? new ComplexLiteral(value.Substring(0, operatorMatch.Index)) : new Assignment(value.Substring(0, operatorMatch.Index));
+              this.Center = new Operator(value.Substring(operatorMatch.Index, operatorMatch.Length));
+              this.Right = new Condition(value.Substring(operatorMatch.Index + operatorMatch.Length), strict);
             }
             else
             {
               // Pass 2 for addition and substraction
-              comparisonMatch = Regex.Match(value.Substring(1), "(?<![-+*/])[+-](?![^(]*\\))", RegexOptions.RightToLeft);
-              if (comparisonMatch.Success == true)
+              operatorMatch = Regex.Match(value.Substring(1), "(?<![-+*/])[+-](?![^(]*\\))", RegexOptions.RightToLeft);
+              if (operatorMatch.Success == true)
               {
-                this.Left = new Condition(value.Substring(0, comparisonMatch.Index + 1));
-                this.Center = new Operator(value.Substring(comparisonMatch.Index + 1, comparisonMatch.Length));
-                this.Right = new Condition(value.Substring(comparisonMatch.Index + 1 + comparisonMatch.Length));
+                this.Left = new Condition(value.Substring(0, operatorMatch.Index + 1));
+                this.Center = new Operator(value.Substring(operatorMatch.Index + 1, operatorMatch.Length));
+                this.Right = new Condition(value.Substring(operatorMatch.Index + 1 + operatorMatch.Length));
               }
               else
               {
                 // Pass 3 for multiplication and division
-                comparisonMatch = Regex.Match(value, @"[*/](?![^(]*\))", RegexOptions.RightToLeft);
-                if (comparisonMatch.Success == true)
+                operatorMatch = Regex.Match(value, @"[*/](?![^(]*\))", RegexOptions.RightToLeft);
+                if (operatorMatch.Success == true)
                 {
-                  this.Left = new Condition(value.Substring(0, comparisonMatch.Index));
-                  this.Center = new Operator(value.Substring(comparisonMatch.Index, comparisonMatch.Length));
-                  this.Right = new Condition(value.Substring(comparisonMatch.Index + comparisonMatch.Length));
+                  this.Left = new Condition(value.Substring(0, operatorMatch.Index));
+                  this.Center = new Operator(value.Substring(operatorMatch.Index, operatorMatch.Length));
+                  this.Right = new Condition(value.Substring(operatorMatch.Index + operatorMatch.Length));
                 }
                 else this.Left = strict ? new ComplexLiteral(value) : new Assignment(value);
               }
@@ -158,12 +158,12 @@ namespace MimeDex.EventSystem
     {
       public Assignment(string value, bool strict = false) : base(value)
       {
-        var comparisonMatch = Regex.Match(value, @"\+=|-=|\*=|\/=|%=|=");
-        if (comparisonMatch.Success == true)
+        var operatorMatch = Regex.Match(value, @"\+=|-=|\*=|\/=|%=|=");
+        if (operatorMatch.Success == true)
         {
-          this.Left = new Literal(value.Substring(0, comparisonMatch.Index));
-          this.Center = new Operator(value.Substring(comparisonMatch.Index, comparisonMatch.Length));
-          this.Right = new Conditions(value.Substring(comparisonMatch.Index + comparisonMatch.Length), true);
+          this.Left = new Literal(value.Substring(0, operatorMatch.Index));
+          this.Center = new Operator(value.Substring(operatorMatch.Index, operatorMatch.Length));
+          this.Right = new Conditions(value.Substring(operatorMatch.Index + operatorMatch.Length), true);
         }
         else
         {
@@ -294,10 +294,10 @@ namespace MimeDex.EventSystem
 
       public ComplexLiteral(string value) : base(value)
       {
-        var complexLiteral = Regex.Match(value, "\\!|-|\\+");
-        if (complexLiteral.Success == true)
+        var unaryMatch = Regex.Match(value, "\\!|-|\\+");
+        if (unaryMatch.Success == true)
         {
-          this.unary = new UnaryOperator(complexLiteral.Value);
+          this.unary = new UnaryOperator(unaryMatch.Value);
           this.child = new Literal(value.Substring(1));
         }
         else this.child = new Literal(value);

@@ -10,7 +10,7 @@ namespace MimeDex.EventSystem
     [SerializeField] protected bool ApplyOnLoad = false;
 
     private ConditionParser.Expression runIfBinding;
-    private ConditionParser.Literal flipVariableStore;
+    private ConditionParser.Literal flipVariableBinding;
     private CharacterMovementController controller;
 
     public bool IsRunning
@@ -27,18 +27,18 @@ namespace MimeDex.EventSystem
     {
       this.controller = this.GetComponent<CharacterMovementController>();
       this.runIfBinding = ConditionParser.Parse(this.RunIf);
-      this.flipVariableStore = new ConditionParser.Literal(this.FlipVariable);
+      this.flipVariableBinding = new ConditionParser.Literal(this.FlipVariable);
     }
 
     private void Start()
     {
-      if (this.CanApplyOnStart && this.IsRunning) this.controller.Flip((Directions)this.flipVariableStore.Evaluate());
+      if (this.CanApplyOnStart && this.IsRunning) this.controller.Flip((Directions)this.flipVariableBinding.Evaluate());
     }
 
     private void Update()
     {
       if (!this.IsRunning) return;
-      this.flipVariableStore.Assign((int)this.controller.CurrentDirection);
+      this.flipVariableBinding.Assign((int)this.controller.CurrentDirection);
     }
   }
 }

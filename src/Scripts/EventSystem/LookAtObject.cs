@@ -6,12 +6,12 @@ namespace MimeDex.EventSystem {
 
 		public GameObject Target;
 
-		private CharacterMovementController directions;
+		private CharacterMovementController movementController;
 
 		private MapEvent mapEvent;
 
 		private void Start () {
-			directions = GetComponent<CharacterMovementController> ();
+			movementController = GetComponent<CharacterMovementController> ();
 			mapEvent = GetComponent<MapEvent> ();
 		}
 
@@ -20,7 +20,7 @@ namespace MimeDex.EventSystem {
 				return;
 			}
 			var direction = Target.transform.position - transform.position;
-			directions.OnUpdateDirection (direction);
+			movementController.OnUpdateDirection (direction);
 		}
 	}
 }

@@ -167,7 +167,7 @@ public class JoypadStateManager : Global<JoypadStateManager>
             current = Interactibles.Count == 0 ? null : Interactibles[0];
     }
 
-    private void OnSceneChanged(Scene arg0, Scene arg1)
+    private void OnSceneChanged(Scene from, Scene to)
     {
         Interactibles.Clear();
         interactiblesSet.Clear();

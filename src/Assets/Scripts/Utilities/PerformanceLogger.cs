@@ -3,16 +3,16 @@ using UnityEngine;
 
 public static class PerformanceLogger
 {
-    private static Dictionary<string, float> loggers = new Dictionary<string, float>();
+    private static Dictionary<string, float> startTimes = new Dictionary<string, float>();
 
     public static void StartLogger(string logFeature, string info = "")
     {
-        loggers[logFeature + ":" + info] = Time.realtimeSinceStartup;
+        startTimes[logFeature + ":" + info] = Time.realtimeSinceStartup;
     }
 
     public static void EndLogger(string logFeature, string info = "")
     {
-        if (loggers.Remove(logFeature + ":" + info, out float startTime)) LogTime(startTime, Time.realtimeSinceStartup, logFeature, info);
+        if (startTimes.Remove(logFeature + ":" + info, out float startTime)) LogTime(startTime, Time.realtimeSinceStartup, logFeature, info);
     }
 
     private static void LogTime(float startTime, float endTime, string logFeature, string info)

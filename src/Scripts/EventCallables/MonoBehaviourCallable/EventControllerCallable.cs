@@ -14,8 +14,8 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
         events = new HashSet<XMLInterpreter>(eventsToConsider);
     }
 
-    GameEventBus.Subscription subscription;
-    GameEventBus.Subscription subscription2;
+    GameEventBus.Subscription eventStartSubscription;
+    GameEventBus.Subscription eventEndSubscription;
 
     XMLInterpreter lastEvent;
 
@@ -23,8 +23,8 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
 
     void OnEnable()
     {
-        subscription = GameEventBus.Subscribe(GameEventBus.EventNames.EventStart);
-        subscription.On((Params par) => {
+        eventStartSubscription = GameEventBus.Subscribe(GameEventBus.EventNames.EventStart);
+        eventStartSubscription.On((Params par) => {
             var ev = par.Get<InterpreterEvent>("event")?.Interpreter;
 
             if (!events.Contains(ev))
@@ -33,8 +33,8 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
             lastEvent = par.Get<InterpreterEvent>("event")?.Interpreter;
         });
 
-        subscription2 = GameEventBus.Subscribe(GameEventBus.EventNames.EventEnd);
-        subscription2.On((Params par) =>
+        eventEndSubscription = GameEventBus.Subscribe(GameEventBus.EventNames.EventEnd);
+        eventEndSubscription.On((Params par) =>
         {
             var ev = par.Get<InterpreterEvent>("event")?.Interpreter;
 
@@ -48,8 +48,8 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
 
     void OnDisable()
     {
-        subscription.Off();
-        subscription2.Off();
+        eventStartSubscription.Off();
+        eventEndSubscription.Off();
     }
 
     [EventCallable]

@@ -26,11 +26,11 @@ public class MoveCharacterCallable : MonoBehaviour, IEventCallable
         initialSpeed = polynavAgent.maxSpeed;
     }
 
-    IEnumerator StartPath(string animationName)
+    IEnumerator StartPath(string journeyName)
     {
         polynavAgent.enabled = true;
 
-        var journey = Array.Find(Journeys, e => e.Name == animationName);
+        var journey = Array.Find(Journeys, e => e.Name == journeyName);
 
         if (journey != null)
         {
@@ -49,7 +49,7 @@ public class MoveCharacterCallable : MonoBehaviour, IEventCallable
         }
         else
         {
-            UnityEngine.Debug.LogErrorFormat(this, "Missing journey {0}", animationName);
+            UnityEngine.Debug.LogErrorFormat(this, "Missing journey {0}", journeyName);
         }
         yield return 0;
     }

@@ -33,12 +33,12 @@ public class TimelineCallable: MonoBehaviour, IEventCallable
 	[EventCallable]
 	IEnumerator StopAndKeepTimeline()
     {
-        var uTimeline = timeline.playableAsset as UnityEngine.Timeline.TimelineAsset;
+        var timelineAsset = timeline.playableAsset as UnityEngine.Timeline.TimelineAsset;
         var snapshot = new List<ItemSnapshotCollector>();
 
         // Gets all the animations involved in this timeline, then gets the current state of each animation
         // in order to apply it to the gameobject before stopping the timeline to prevent conflicting with other objects
-        foreach (var track in uTimeline.GetOutputTracks())
+        foreach (var track in timelineAsset.GetOutputTracks())
         {
             if (timeline.GetGenericBinding(track) as GameObject != null)
             {

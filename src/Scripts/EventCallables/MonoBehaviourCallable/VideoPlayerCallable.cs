@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Video;
 
-[System.Obsolete("This is an old component, use Addessables instead")]
+[System.Obsolete("This is an old component, use Addressables instead")]
 [RequireComponent( typeof(VideoPlayer))]
 public class VideoPlayerCallable: MonoBehaviour, IEventCallable
 {

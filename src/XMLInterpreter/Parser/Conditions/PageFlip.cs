@@ -17,14 +17,14 @@ namespace MimeDex.EventSystem {
             if(flip == null) {
                 return false;
             }
-            var ofFlip = interpreter.GetComponent<CharacterMovementController>();
+            var movementController = interpreter.GetComponent<CharacterMovementController>();
 
-            if(ofFlip == null) {
+            if(movementController == null) {
                 Debug.LogError("Could not flip", interpreter);
                 return false;
             }
 
-            ofFlip.Flip((Directions)flip.InnerText.ToInteger());
+            movementController.Flip((Directions)flip.InnerText.ToInteger());
 
             return true;
         }

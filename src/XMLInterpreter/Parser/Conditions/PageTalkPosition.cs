@@ -15,18 +15,18 @@ namespace MimeDex.EventSystem {
         public bool Evaluate (XMLInterpreter interpreter, XmlNode page)
         {
             var talk = page.Attributes["talk"];
-            var tpinterface = interpreter.GetComponentInChildren<TalkPositionInterface>();
-            if (tpinterface == null) {
+            var talkPosition = interpreter.GetComponentInChildren<TalkPositionInterface>();
+            if (talkPosition == null) {
                 return false;
             }
 
             if (talk == null) {
-                tpinterface.ResetTalkPosition();
+                talkPosition.ResetTalkPosition();
                 return false;
             }
 
             var newPosition = talk.InnerText.AsVector3(true);
-            tpinterface.SetTalkPosition(newPosition - interpreter.transform.position);
+            talkPosition.SetTalkPosition(newPosition - interpreter.transform.position);
 
             return true;
         }

@@ -117,8 +117,8 @@ namespace MimeDex.EventSystem
                 if (typeof(T) == typeof(UnityEngine.GameObject)) return GameObject.Find(key) as T;
                 if (typeof(Component).IsAssignableFrom(typeof(T)))
                 {
-                    var comp = GameObject.Find(key);
-                    if (comp != null) return comp.GetComponent<T>();
+                    var found = GameObject.Find(key);
+                    if (found != null) return found.GetComponent<T>();
                 }
                 return null;
             }

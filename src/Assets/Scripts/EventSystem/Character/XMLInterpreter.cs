@@ -523,7 +523,7 @@ public class CallableInfo
 }
 
 /// <summary>
-///   Indicates that this method can be called via XMLInterpreter via the "callevent" command.
+///   Indicates that this method can be called via XMLInterpreter via the "call" command.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 public class EventCallableAttribute : Attribute
@@ -569,7 +569,7 @@ public class EventCallableAttribute : Attribute
 
     public static List<CallableInfo> GetTaggedMethods()
     {
-        List<CallableInfo> dic = new List<CallableInfo>();
+        List<CallableInfo> callables = new List<CallableInfo>();
         Type monoBehaviourType = typeof(MonoBehaviour);
         foreach (Type type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(s => s.GetTypes())
             .Where(monoBehaviourType.IsAssignableFrom))
@@ -578,9 +578,9 @@ public class EventCallableAttribute : Attribute
             {
                 Attribute attribute = Attribute.GetCustomAttributes(method, typeof(EventCallableAttribute)).FirstOrDefault();
                 if (attribute != null)
-                    dic.Add(new CallableInfo(method, attribute as EventCallableAttribute));
+                    callables.Add(new CallableInfo(method, attribute as EventCallableAttribute));
             }
         }
-        return dic;
+        return callables;
     }
 }

@@ -12,7 +12,7 @@ namespace MimeDex.EventSystem
 
 		public YieldInstruction Evaluate(XmlNode node, ICommandEvaluator evaluator, ITranslatable translatable)
     {
-			var coroutine = evaluator.StartCoroutine(StartJourney(node, evaluator));
+			var coroutine = evaluator.StartCoroutine(FollowTarget(node, evaluator));
 
 			if (node.Attributes["async"] != null)
 				return null;
@@ -20,7 +20,7 @@ namespace MimeDex.EventSystem
 			return coroutine;
     }
 
-		private IEnumerator StartJourney(XmlNode node, ICommandEvaluator evaluator)
+		private IEnumerator FollowTarget(XmlNode node, ICommandEvaluator evaluator)
     {
       var subject = node.Attributes["subject"].Value;
 

@@ -80,7 +80,7 @@ public class CallableTests : SceneTest
         BoxCollider2D box = props.AddComponent<BoxCollider2D>();
         props.AddComponent<ComponentManagerCallable>().Components = new BehaviourDictionary { { "box", box } };
         TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-        timeline.durationValue = 0.5;
+        timeline.fixedDuration = 0.5;
         AnimationTrack track = ScriptableObject.CreateInstance<AnimationTrack>();
         timeline.AddTrack(track);
         PlayableDirector director = props.AddComponent<PlayableDirector>();

@@ -20,7 +20,7 @@ namespace DG.Tweening
             if (tween == null)
             {
                 startPosition = transform.position;
-                tween = new CoreTweener(duration, transform, rel =>
+                tween = new TweenerCore(duration, transform, rel =>
                 {
                     var points = new Vector3[wps.Count + 1];
                     points[0] = startFromHere ? transform.position : startPosition;

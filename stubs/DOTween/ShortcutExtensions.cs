@@ -14,7 +14,7 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return new CoreTweener(duration, target, rel =>
+            return new TweenerCore(duration, target, rel =>
             {
                 Vector3 from = target.position, to = rel ? from + endValue : endValue;
                 return p => target.position = from + (to - from) * p;
@@ -23,7 +23,7 @@ namespace DG.Tweening
 
         public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return new CoreTweener(duration, target, rel =>
+            return new TweenerCore(duration, target, rel =>
             {
                 float from = target.position.z, to = rel ? from + endValue : endValue;
                 return p =>
@@ -38,7 +38,7 @@ namespace DG.Tweening
         // if asked), and back on the start position at the end.
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
         {
-            var tween = new CoreTweener(duration, target, rel =>
+            var tween = new TweenerCore(duration, target, rel =>
             {
                 Vector3 start = target.position, offset = Vector3.zero;
                 int shakes = Math.Max(1, (int)(duration * vibrato)), shake = -1;
@@ -63,7 +63,7 @@ namespace DG.Tweening
         // The path starts where the object is when the tween starts, then runs through the points at constant speed.
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
-            return new CoreTweener(duration, target, rel =>
+            return new TweenerCore(duration, target, rel =>
             {
                 var start = target.position;
                 var points = new Vector3[path.Length + 1];

@@ -73,9 +73,9 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween { }
 
-    internal sealed class CoreTweener : Tweener
+    internal sealed class TweenerCore : Tweener
     {
-        internal CoreTweener(float duration, UnityEngine.Object target, Func<bool, Action<float>> startup)
+        internal TweenerCore(float duration, UnityEngine.Object target, Func<bool, Action<float>> startup)
         {
             this.duration = duration;
             this.target = target;
@@ -119,7 +119,7 @@ namespace DG.Tweening
     {
         public static Tweener To(Core.DOGetter<float> getter, Core.DOSetter<float> setter, float endValue, float duration)
         {
-            return new CoreTweener(duration, null, rel =>
+            return new TweenerCore(duration, null, rel =>
             {
                 float from = getter(), to = rel ? from + endValue : endValue;
                 return p => setter(from + (to - from) * p);
@@ -128,7 +128,7 @@ namespace DG.Tweening
 
         public static Tweener To(Core.DOGetter<Vector2> getter, Core.DOSetter<Vector2> setter, Vector2 endValue, float duration)
         {
-            return new CoreTweener(duration, null, rel =>
+            return new TweenerCore(duration, null, rel =>
             {
                 Vector2 from = getter(), to = rel ? from + endValue : endValue;
                 return p => setter(new Vector2(from.x + (to.x - from.x) * p, from.y + (to.y - from.y) * p));

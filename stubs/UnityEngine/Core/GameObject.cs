@@ -175,7 +175,7 @@ namespace UnityEngine
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
-        Vector3 local;
+        Vector3 localPosition;
         Vector3 scale = new Vector3(1, 1, 1);
 
         internal Transform() { }
@@ -185,8 +185,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTransform == null ? local : parentTransform.TransformPoint(local);
-            set => local = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
         public Vector3 TransformPoint(Vector3 p) => position + Mul(lossyScale, p);

@@ -137,7 +137,7 @@ namespace UnityEngine
             if (t.IsEnum) return e.ValueKind == JsonValueKind.Number ? Enum.ToObject(t, e.GetInt64()) : Enum.Parse(t, e.GetString(), true);
             if (t.IsPrimitive || t == typeof(decimal))
             {
-                object n = e.ValueKind == JsonValueKind.String ? (object)e.GetString()
+                object n = e.ValueKind == JsonValueKind.String ? e.GetString()
                     : (t == typeof(float) || t == typeof(double) ? (object)e.GetDouble() : e.GetDecimal());
                 return System.Convert.ChangeType(n, t, CultureInfo.InvariantCulture);
             }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Timeline: TimelineAsset, TrackAsset, AnimationTrack, IPropertyCollector):
-// a timeline is a duration (durationValue, set by the host) and a list of tracks (AddTrack); a track gathers only the
+// a timeline is a duration (fixedDuration, set by the host) and a list of tracks (AddTrack); a track gathers only the
 // GameObject the director binds it to.
 using System.Collections.Generic;
 using UnityEngine.Playables;
@@ -26,9 +26,9 @@ namespace UnityEngine.Timeline
     {
         private readonly List<TrackAsset> tracks = new List<TrackAsset>();
 
-        public double durationValue;
+        public double fixedDuration;
 
-        public override double duration => durationValue;
+        public override double duration => fixedDuration;
 
         public void AddTrack(TrackAsset track) => tracks.Add(track);
         public IEnumerable<TrackAsset> GetOutputTracks() => tracks.ToArray();

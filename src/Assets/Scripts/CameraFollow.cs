@@ -204,12 +204,12 @@ public class CameraFollow : Singleton<CameraFollow> {
 		}
 		if (cameraDistanceParams.Count > 0) {
 			if (taggedTweens.Count("z") > 0) {
-				Debug.LogError("OnExitCameraArea() is conflicting with MoveAll()");
+				Debug.LogError("OnExitDistanceArea() is conflicting with MoveAll()");
 			}
 			OnEnterDistanceArea(cameraDistanceParams.Last());
 		} else {
 			if (taggedTweens.Count("z") > 0) {
-				Debug.LogWarningFormat("Skipped OnExitCameraArea({0}) since MoveAll is running",InitialDistance);
+				Debug.LogWarningFormat("Skipped OnExitDistanceArea({0}) since MoveAll is running",InitialDistance);
 				return;
 			}
 			MoveCameraDistance(InitialDistance, referenceSubjectCurrentOffset, parameters);

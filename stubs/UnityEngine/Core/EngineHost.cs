@@ -89,7 +89,7 @@ namespace UnityEngine
             FrameTime = 1f / 60f;
             Input.ResetState();
             PlayerPrefs.DeleteAll();
-            Screen.SetResolution(1920, 1080, false);
+            Screen.ResetState();
             WorldReset?.Invoke();
         }
 

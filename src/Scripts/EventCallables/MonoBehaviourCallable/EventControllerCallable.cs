@@ -30,7 +30,7 @@ public class EventControllerCallable: MonoBehaviour, IEventCallable
             if (!events.Contains(ev))
                 return;
 
-            lastEvent = par.Get<InterpreterEvent>("event")?.Interpreter;
+            lastEvent = ev;
         });
 
         eventEndSubscription = GameEventBus.Subscribe(GameEventBus.EventNames.EventEnd);
